@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface BeetlzIAbility
+{
+    void Init();
+    void OnBugDead(Transform transform);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BeetlzTurbo : MonoBehaviour, BeetlzIAbility {
+    public void Init() {}
+
+    public void OnBugDead(Transform transform) {}
+}

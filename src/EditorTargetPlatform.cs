@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EditorTargetPlatform
+{
+    Android,
+    WindowsPlayer,
+    IOS
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum GameOverType
+{
+    Time,
+    Lifes,
+    Victory
+}

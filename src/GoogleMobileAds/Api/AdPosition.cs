@@ -1,0 +1,13 @@
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition
+    {
+        Top,
+        Bottom,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight,
+        Center
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IMenuElement
+{
+    void Show(Callback callback);
+    void Hide(Callback callback);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum LaserStateType
+{
+    None,
+    Show,
+    Idle,
+    Hide
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum ResultNames
+{
+    stars,
+    time,
+    kills,
+    accuracy,
+}
