@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using Stores;
 using System.Linq;
 
 public class ApplicationManager : MonoBehaviour
@@ -331,7 +330,7 @@ public class ApplicationManager : MonoBehaviour
         {
             AudioManager.Init(obj);
             callback();
-        }, false);
+        }, false, null);
     }
 
     public static void LoadLevelsStoryIcons(Callback callback)
@@ -340,7 +339,7 @@ public class ApplicationManager : MonoBehaviour
         {
             levelsStoryIcons = new List<Sprite>(from f in obj where f.name.Contains(storyLevelIconPostfix) select f);
             callback();
-        });
+        }, null);
     }
 
     #endregion

@@ -185,11 +185,11 @@ public class BeetlzTerminator : Beetlz
         EnergyShield.SetInteger("state", (int)state);
         switch (state)
         {
-            // Idle is the resting, shielded state: it clears the one-hit lock and restarts
-            // walking.
+            // Idle is the resting, shielded state: it clears the one-hit lock, turns the shield's
+            // burn on and restarts walking.
             case TerminatorShieldState.Idle:
                 isDamaged = false;
-                shieldBurnEffect.enabled = false;
+                shieldBurnEffect.enabled = true;
                 isInvulnerable = true;
                 CallEvent(TerminatorEvents.Move);
                 break;

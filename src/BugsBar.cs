@@ -9,7 +9,7 @@ public class BugsBar : MonoBehaviour {
 		foreach (BugUI bug in bugs) {
 			int amount = _bugs.Where(f => f == bug.type).Count();
 
-			if (gameMode != GameModeType.Classic && amount > 0) {
+			if (gameMode != GameModeType.Standart && amount > 0) {
 				amount = -1;
 			}
 

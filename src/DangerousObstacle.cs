@@ -1,6 +1,6 @@
 /*
- * Holds an obstacle type; the boss robot turns this component off in its Idle and Deactivated
- * shield states.
+ * Holds an obstacle type; the boss robot turns this component on in its Idle (shielded) state
+ * and off in its Deactivated state.
  */
 using UnityEngine;
 

@@ -153,7 +153,7 @@ public class GameSceneManager : MonoBehaviour
 
     public void SpawnBackground()
     {
-        BundleManager.LoadAssets(BundlesNames.backgrounds, obj =>
+        BundleManager.LoadAssets<GameObject>(BundlesNames.backgrounds, obj =>
         {
             if (obj != null)
             {
@@ -169,7 +169,7 @@ public class GameSceneManager : MonoBehaviour
 
     public void SpawnShadow()
     {
-        BundleManager.LoadAssets(BundlesNames.shadow, obj =>
+        BundleManager.LoadAssets<GameObject>(BundlesNames.shadow, obj =>
         {
             if (obj != null)
             {
@@ -186,7 +186,7 @@ public class GameSceneManager : MonoBehaviour
 
     public void SpawnObstacles()
     {
-        BundleManager.LoadAssets(BundlesNames.obstacles, obj =>
+        BundleManager.LoadAssets<GameObject>(BundlesNames.obstacles, obj =>
         {
             if (obj != null)
             {
@@ -202,7 +202,7 @@ public class GameSceneManager : MonoBehaviour
 
     public void SpawnBugs()
     {
-        BundleManager.LoadAssets(BundlesNames.bugs, obj =>
+        BundleManager.LoadAssets<GameObject>(BundlesNames.bugs, obj =>
         {
             if (obj != null)
             {
@@ -218,7 +218,7 @@ public class GameSceneManager : MonoBehaviour
 
     public void SpawnSpawners()
     {
-        BundleManager.LoadAssets(BundlesNames.bugs, obj =>
+        BundleManager.LoadAssets<GameObject>(BundlesNames.bugs, obj =>
         {
             if (obj != null)
             {

@@ -73,7 +73,7 @@ public class MSStoryBlock : MonoBehaviour {
         List<GameSceneSettings>   levelsData     = ApplicationManager.GetStoryLevels(_storyId);
         List<Level>               playerProgress = ApplicationManager.playerSettings.GetStoryProgress(_storyId);
 
-        isBossStory      = (levelsData.Find(f => f.gameMode == (int)AppUtils.GameModes.urban) != null);
+        isBossStory      = (levelsData.Find(f => f.gameMode == (int)GameModeType.Boss) != null);
 
         if(!isBossStory) {
             InitStandartLevel(levelsData, playerProgress);

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityTools;
+using static UnityTools;
 
 namespace ScriptedAnimations {
 
