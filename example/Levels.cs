@@ -48,7 +48,7 @@ public static class Levels
         };
     }
 
-    // Level 4 of each story is a spawner level; the others hold 2 to 4 bugs of the story's types,
+    // Level 4 of each story is a spawner level; the others hold 3 or 4 bugs of the story's types,
     // with a hideaway on level 1 and a dangerous button on level 2.
     static GameSceneSettings Standart(int story, int level)
     {
@@ -59,7 +59,7 @@ public static class Levels
             return spawner;
         }
         var settings = Basic(story, level, GameModeType.Standart, 100);
-        int count = 2 + (story + level) % 3;
+        int count = 3 + (story + level) % 2;
         settings.layerBugs = Enumerable.Range(0, count)
             .Select(i => Place(bugTypes[(story + level + i) % bugTypes.Length], -3 + 3 * (i % 3), 2 - 3 * (i / 3)))
             .ToArray();
@@ -74,26 +74,29 @@ public static class Levels
         boss.levelImageId = "picture_boss";
         boss.levelEndImageId = "picture_end";
         boss.layerObstacles = new[] { Place("Route", 0, 0) };
-        boss.layerBugs = new[] { Place("Terminator", 0, -8) };
+        boss.layerBugs = new[] { Place("Terminator", -4.5f, -1.5f) };
         boss.layerSpawners = Enumerable.Range(0, 3).Select(i => Place("SpawnerCharged" + i, SpawnerPosition(i).x, SpawnerPosition(i).y)).ToArray();
         return boss;
     }
 
-    // The boss's route: a ring of dots; four are attack dots aimed at the three charged spawners,
-    // and the last three, walked again and again from dot 15, hold one of them.
-    public const int RouteDots = 18;
-    public static readonly int[] AttackDots = { 3, 8, 13, 16 };
+    // The boss's route: dots 0 to 14 lead once round a ring of 12 places, and dots 15 to 26, which
+    // the boss walks again and again, go round it once more. Each charged spawner stands inside the
+    // ring by its place; a dot at that place is an attack dot aimed at it.
+    public const int RouteDots = 27;
+    const int RingPlaces = 12;
+    static readonly int[] spawnerPlaces = { 4, 8, 12 };
 
-    public static Vector2 DotPosition(int i)
+    static int RingPlace(int dot) { return dot % RingPlaces + 1; }
+
+    static Vector2 RingPoint(int place, float radius)
     {
-        double angle = -Math.PI / 2 + 2 * Math.PI * i / RouteDots;
-        return new Vector2(4f * (float)Math.Cos(angle), 7f * (float)Math.Sin(angle));
+        double angle = Math.PI - 2 * Math.PI * place / RingPlaces;
+        return new Vector2(radius * (float)Math.Cos(angle), radius * (float)Math.Sin(angle));
     }
 
-    public static int DotSpawner(int dot) { return Array.IndexOf(AttackDots, dot) % 3; }
+    public static Vector2 DotPosition(int dot) { return RingPoint(RingPlace(dot), 4.5f); }
 
-    public static Vector2 SpawnerPosition(int spawner)
-    {
-        return DotPosition(AttackDots[spawner]) * 1.6f;
-    }
+    public static int DotSpawner(int dot) { return Array.IndexOf(spawnerPlaces, RingPlace(dot)); }
+
+    public static Vector2 SpawnerPosition(int spawner) { return RingPoint(spawnerPlaces[spawner], 2.5f); }
 }

@@ -219,9 +219,9 @@ public static class Scenes
         for (int i = 0; i < Levels.RouteDots; i++)
         {
             var dot = Child("Dot" + i, route.gameObject, Levels.DotPosition(i).x, Levels.DotPosition(i).y, typeof(WaypopointDot)).GetComponent<WaypopointDot>();
-            dot.speed = 1.5f;
-            dot.isAttack = Levels.AttackDots.Contains(i);
-            dot.spawnerId = dot.isAttack ? Levels.DotSpawner(i) : -1;
+            dot.speed = 0.8f;
+            dot.spawnerId = Levels.DotSpawner(i);
+            dot.isAttack = dot.spawnerId >= 0;
             route.waypoints.Add(dot);
         }
         return route.gameObject;
@@ -318,6 +318,9 @@ public static class Scenes
         charged.triggerZone = zone.GetComponent<TriggerZone>();
         charged.triggerZone.spawner = charged;
         charged.cameraWaypoint = go.transform;
+        charged.spawnerTime = 40f;
+        charged.minRespawnTime = 3f;
+        charged.maxRespawnTime = 5f;
         return go;
     }
 
@@ -375,6 +378,8 @@ public static class Scenes
         picture.frame = Img("Frame", picture.transform, 0, 0, 130);
         picture.titles = new[] { Label("Title", picture.transform, 0, -70, "?").gameObject };
         picture.frameLockColor = Color.gray;
+        picture.levelImage.interactable = false;
+        picture.levelImage.gameObject.SetActive(false);
         return picture;
     }
 

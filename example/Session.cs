@@ -105,7 +105,7 @@ public class Session
         var line = new StringBuilder(path);
         var text = t.GetComponent<UnityEngine.UI.Text>();
         var mesh = t.GetComponent<TextMesh>();
-        if (text != null || mesh != null) line.Append("  \"").Append(text != null ? text.text : mesh.text).Append('"');
+        if (text != null || mesh != null) line.Append("  \"").Append((text != null ? text.text : mesh.text).Replace("\n", "\\n")).Append('"');
         if (!(t is RectTransform))
         {
             var p = ScreenPosition(t);

@@ -80,7 +80,7 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             UnityHost.Exceptions.Add(exception);
-            UnityHost.Write("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + exception.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+            UnityHost.Write("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + string.Join(" ", exception.StackTrace?.Split('\n').Take(3).Select(l => l.Trim()) ?? new string[0]));
         }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }

@@ -24,7 +24,17 @@ namespace UnityEngine.Events
 
         protected void InvokeAll(params object[] args)
         {
-            foreach (var call in calls.ToArray()) call.DynamicInvoke(args);
+            foreach (var call in calls.ToArray())
+            {
+                try
+                {
+                    call.DynamicInvoke(args);
+                }
+                catch (System.Reflection.TargetInvocationException e)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+            }
         }
     }
 
