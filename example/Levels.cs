@@ -61,7 +61,7 @@ public static class Levels
         var settings = Basic(story, level, GameModeType.Standart, 100);
         int count = 3 + (story + level) % 2;
         settings.layerBugs = Enumerable.Range(0, count)
-            .Select(i => Place(bugTypes[(story + level + i) % bugTypes.Length], -3 + 3 * (i % 3), 2 - 3 * (i / 3)))
+            .Select(i => Place(bugTypes[(story + i) % bugTypes.Length], -3 + 3 * (i % 3), 2 - 3 * (i / 3)))
             .ToArray();
         if (level == 1) settings.layerObstacles = settings.layerObstacles.Concat(new[] { Place("Hideaway", 0, -5) }).ToArray();
         if (level == 2) settings.layerObstacles = settings.layerObstacles.Concat(new[] { Place("ElectricButton", 3, -5) }).ToArray();

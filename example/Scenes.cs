@@ -73,6 +73,7 @@ public static class Scenes
     static Dictionary<string, GameObject> BuildPrefabs()
     {
         var p = new Dictionary<string, GameObject>();
+        foreach (var music in new[] { "MainMenuMusic", "GameMusic", "BossMusic" }) Clip(music);
         foreach (var b in BugPrefabs()) p[b.name] = b;
         foreach (var name in new[] { "Background", "Shadow" }) p[name] = new GameObject(name, typeof(SpriteRenderer));
         p["Rock"] = Obstacle("Rock", "Thud");

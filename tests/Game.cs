@@ -27,10 +27,13 @@ public sealed class Game : IDisposable
     readonly Isolated context = new Isolated();
     readonly StringWriter output = new StringWriter();
     readonly object session;
-    public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "bugsmasher-tests", Guid.NewGuid().ToString("N"));
+    readonly bool ownsData;
+    public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "bugsmasher-tests", Guid.NewGuid().ToString("N"));
 
-    public Game(int seed = 1, string remoteSettings = null)
+    public Game(int seed = 1, string remoteSettings = null, string dataFolder = null)
     {
+        ownsData = dataFolder == null;
+        DataFolder = dataFolder ?? DataFolder;
         Directory.CreateDirectory(DataFolder);
         if (remoteSettings != null) File.WriteAllText(Path.Combine(DataFolder, "RemoteSettings.json"), remoteSettings);
         Type("UnityEngine.Random").GetMethod("InitState").Invoke(null, new object[] { seed });
@@ -81,7 +84,7 @@ public sealed class Game : IDisposable
     public List<(string name, float x, float y)> Bugs()
     {
         return Show("GameSceneManager(Clone)/Bugs")
-            .Select(l => Regex.Match(l, @"^GameSceneManager\(Clone\)/Bugs/(\w+)  @(-?\d+) (-?\d+)$"))
+            .Select(l => Regex.Match(l, @"^GameSceneManager\(Clone\)/Bugs/([\w()]+)  @(-?\d+) (-?\d+)$"))
             .Where(m => m.Success)
             .Select(m => (m.Groups[1].Value, float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value)))
             .ToList();
@@ -118,6 +121,68 @@ public sealed class Game : IDisposable
         for (int i = 0; i < 11; i++) Click("MainScreen/CheatSpot");
     }
 
+    // The cheat panel's Fill progress: every level open, 100 gold.
+    public void FillProgress()
+    {
+        Cheat();
+        Click("MainScreen/CheatPanel/FillProgress");
+        Wait(4);
+    }
+
+    // A world object's screen position, as show prints it.
+    public (float x, float y) Position(string path)
+    {
+        var match = Regex.Match(Show(path).First(), @"@(-?\d+) (-?\d+)$");
+        return (float.Parse(match.Groups[1].Value), float.Parse(match.Groups[2].Value));
+    }
+
+    // Waits until the finish menu shows, smashing the bugs on the way when asked to.
+    public bool WaitForFinish(float seconds, bool smash = false)
+    {
+        for (float t = 0; t < seconds; t += 0.5f)
+        {
+            if (IsShown("GameScreen/FinishMenu")) return true;
+            if (smash) SmashAll();
+            Wait(0.5f);
+        }
+        return IsShown("GameScreen/FinishMenu");
+    }
+
+    // From the main menu, with every level open: the boss level with the metallic smasher,
+    // tapping the boss and the bugs until the round ends.
+    public void PlayBossLevel()
+    {
+        Do("click MainScreen/Roulette 10 640");
+        Wait(1);
+        Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
+        Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
+        Wait(3);
+        Click("GameScreen/LevelGuide/Close");
+        Click("GameScreen/StartMenu/Tools/Smashers/Right");
+        Click("GameScreen/StartMenu/Tools/Smashers/Buy");
+        Click("GameScreen/StartMenu/Start");
+        Wait(3);
+        for (int i = 0; i < 600 && !IsShown("GameScreen/FinishMenu"); i++)
+        {
+            foreach (var bug in Bugs().OrderBy(b => b.name == "Terminator").Take(3)) Smash(bug.x, bug.y);
+            Wait(0.2f);
+        }
+    }
+
+    public object Call(string type, string method, params object[] args)
+    {
+        return Type(type).GetMethod(method).Invoke(null, args);
+    }
+
+    // A test's own purchase: the store stand-in never pays, so this calls IAPManager.ProcessPurchase.
+    public void Pay(string productId)
+    {
+        var product = Call("IAPManager", "GetProduct", productId);
+        var purchase = Activator.CreateInstance(Type("UnityEngine.Purchasing.PurchaseEventArgs"), product);
+        var iap = Static("IAPManager", "instance");
+        iap.GetType().GetMethod("ProcessPurchase").Invoke(iap, new[] { purchase });
+    }
+
     public JsonElement Settings()
     {
         return JsonDocument.Parse(File.ReadAllText(Path.Combine(DataFolder, "settings.json"))).RootElement;
@@ -133,6 +198,7 @@ public sealed class Game : IDisposable
     public void Dispose()
     {
         context.Unload();
+        if (!ownsData) return;
         try
         {
             Directory.Delete(DataFolder, true);
