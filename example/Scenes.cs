@@ -367,6 +367,7 @@ public static class Scenes
     static GameObject LoadingScreenPrefab()
     {
         var root = Root("LoadingScreen", typeof(LoadingScreen));
+        root.GetComponent<Canvas>().sortingOrder = 10;
         var screen = root.GetComponent<LoadingScreen>();
         screen.goBackground = Ui("Background", root, 0, 0, UnityHost.ScreenWidth, UnityHost.ScreenHeight, typeof(Image), typeof(CanvasGroup));
         return root.gameObject;

@@ -187,6 +187,13 @@ namespace UnityEngine
             foreach (var child in t.children.ToArray()) Collect(child, includeInactive, found);
         }
 
+        public T[] GetComponentsInParent<T>()
+        {
+            var found = new List<T>();
+            for (var t = _transform; t != null; t = t.parent) found.AddRange(t.gameObject.GetComponents<T>());
+            return found.ToArray();
+        }
+
         public T GetComponentInParent<T>()
         {
             for (var t = _transform; t != null; t = t.parent)
@@ -232,6 +239,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+        public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
         public bool CompareTag(string value) { return owner.tag == value; }
     }
 

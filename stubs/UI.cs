@@ -60,6 +60,7 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public float scaleFactor = 1f;
+        public int sortingOrder;
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -102,7 +102,8 @@ namespace UnityEngine
 
         // A tap as the EventSystem delivers it: a Button or Toggle on the object is clicked; else
         // pointer down, up and click go to the nearest handlers on the object or its parents.
-        // Returns false where a CanvasGroup above blocks raycasts.
+        // Returns false where a CanvasGroup above blocks raycasts, or a graphic of a canvas sorted
+        // above the target's covers the point.
         public static bool Tap(GameObject target, Vector2 screenPosition)
         {
             bool interactable = true;
@@ -112,6 +113,14 @@ namespace UnityEngine
                 if (group == null) continue;
                 if (!group.blocksRaycasts) return false;
                 interactable &= group.interactable;
+            }
+            var canvas = target.GetComponentInParent<Canvas>();
+            int order = canvas == null ? int.MinValue : canvas.sortingOrder;
+            foreach (var root in Roots())
+            {
+                var above = root.GetComponent<Canvas>();
+                if (above == null || !root.activeInHierarchy || above.sortingOrder <= order) continue;
+                if (root.GetComponentsInChildren<Graphic>().Any(g => Covers(g, screenPosition))) return false;
             }
             var button = target.GetComponent<Button>();
             var toggle = target.GetComponent<Toggle>();
@@ -139,7 +148,15 @@ namespace UnityEngine
             return true;
         }
 
-        static void Execute<T>(GameObject target, Action<T> handle)
+        static bool Covers(Graphic graphic, Vector2 point)
+        {
+            if (!(graphic.transform is RectTransform rect) || graphic.GetComponentsInParent<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
+            Vector3 scale = rect.lossyScale;
+            Vector2 offset = point - (Vector2)rect.position;
+            return Math.Abs(offset.x) <= rect.sizeDelta.x * Math.Abs(scale.x) / 2 && Math.Abs(offset.y) <= rect.sizeDelta.y * Math.Abs(scale.y) / 2;
+        }
+
+                static void Execute<T>(GameObject target, Action<T> handle)
         {
             for (var t = target.transform; t != null; t = t.parent)
             {

@@ -95,14 +95,14 @@ public sealed class Game : IDisposable
         return Do(string.Format(CultureInfo.InvariantCulture, "click GameScreen/TouchField {0} {1}", x, y));
     }
 
-    // Taps the bugs until none is left on the field.
-    public void SmashAll(int taps = 40)
+    // Taps each bug on the field in turn until none is left.
+    public void SmashAll(int rounds = 10)
     {
-        for (int i = 0; i < taps; i++)
+        for (int i = 0; i < rounds; i++)
         {
             var bugs = Bugs();
             if (bugs.Count == 0) return;
-            Smash(bugs[0].x, bugs[0].y);
+            foreach (var bug in bugs) Smash(bug.x, bug.y);
         }
     }
 
@@ -164,7 +164,7 @@ public sealed class Game : IDisposable
         Wait(3);
         for (int i = 0; i < 600 && !IsShown("GameScreen/FinishMenu"); i++)
         {
-            foreach (var bug in Bugs().OrderBy(b => b.name == "Terminator").Take(3)) Smash(bug.x, bug.y);
+            foreach (var bug in Bugs().OrderBy(b => b.name != "Terminator").Take(3)) Smash(bug.x, bug.y);
             Wait(0.2f);
         }
     }

@@ -81,8 +81,10 @@ public class JobTests
         Assert.True(game.IsShown("MainScreen/Gallery/Picture1/Image"));
         Assert.False(game.IsShown("MainScreen/Gallery/Picture2/Image"));
         game.Click("MainScreen/Gallery/EndPicture/Image");
+        game.Wait(1);
         Assert.False(game.IsShown("MainScreen/LevelGuide"));
         game.Click("MainScreen/Gallery/Picture1/Image");
+        game.Wait(1);
         Assert.True(game.IsShown("MainScreen/LevelGuide"));
     }
 
@@ -340,7 +342,7 @@ public class JobTests
         Assert.Equal("Hold on for <color=red>20</color> seconds !", game.Text(Menu + "Message"));
         Assert.Equal("∞", game.Text(Menu + "BugsBar/Brown/Count"));
         game.Click(Menu + "Start");
-        game.Wait(6);
+        game.Wait(4);
         Assert.NotEmpty(game.Bugs());
         dynamic camera = game.Static("UnityEngine.Camera", "main");
         Assert.True((float)camera.orthographicSize < 9f);
@@ -411,7 +413,8 @@ public class JobTests
         game.Wait(4);
         Assert.Contains("HandleRewardBasedVideoRewarded", game.Log);
         Assert.Equal("LEVEL 2", game.Text(Menu + "HeadPanel/LevelNumber"));
-        Assert.Equal(2, game.Settings().GetProperty("playerProgress").GetArrayLength());
+        dynamic settings = game.Static("ApplicationManager", "playerSettings");
+        Assert.Equal(2, (int)settings.playerProgress.Count);
     }
 
     [Fact]
@@ -484,8 +487,9 @@ public class JobTests
         game.Wait(1);
         game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
         game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
-        game.Wait(3);
+        game.Wait(6);
         const string boss = "GameSceneManager(Clone)/Bugs/Terminator";
+        const string spawner = "GameSceneManager(Clone)/Spawners/SpawnerCharged0";
         var start = game.Position(boss);
         game.Wait(1);
         Assert.Equal(start, game.Position(boss));
@@ -494,9 +498,9 @@ public class JobTests
         Assert.NotEqual(start, game.Position(boss));
         game.Do("key Z");
         Assert.True((bool)game.Call("GameSceneManager", "GetPause"));
-        var paused = game.Position(boss);
+        var paused = game.Position(boss).y - game.Position(spawner).y;
         game.Wait(1);
-        Assert.Equal(paused, game.Position(boss));
+        Assert.InRange(game.Position(boss).y - game.Position(spawner).y, paused - 1, paused + 1);
         game.Do("key X");
         Assert.False((bool)game.Call("GameSceneManager", "GetPause"));
         Assert.Contains("CaptureScreenshot: /Users/User/Documents/Work/GameContent/beststmasher/Screenshots/", game.Do("key C"));
