@@ -73,7 +73,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static List<(Collider2D, Collider2D)> touching = new List<(Collider2D, Collider2D)>();
 
         static List<Collider2D> Colliders()
         {
@@ -100,7 +100,7 @@ namespace UnityEngine
             }
 
             var colliders = Colliders();
-            var now = new HashSet<(Collider2D, Collider2D)>();
+            var now = new List<(Collider2D, Collider2D)>();
             var bodies = colliders.ToDictionary(c => c, c => c.Body);
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -115,13 +115,15 @@ namespace UnityEngine
             }
             var before = touching;
             touching = now;
+            var was = new HashSet<(Collider2D, Collider2D)>(before);
+            var isNow = new HashSet<(Collider2D, Collider2D)>(now);
             foreach (var pair in now)
             {
-                if (!before.Contains(pair)) Notify(pair, "OnTriggerEnter2D");
+                if (!was.Contains(pair)) Notify(pair, "OnTriggerEnter2D");
             }
             foreach (var pair in before)
             {
-                if (!now.Contains(pair)) Notify(pair, "OnTriggerExit2D");
+                if (!isNow.Contains(pair)) Notify(pair, "OnTriggerExit2D");
             }
         }
 
