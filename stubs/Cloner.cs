@@ -25,7 +25,7 @@ namespace UnityEngine
                 {
                     foreach (var f in t.GetFields(Fields))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral) continue;
                         if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                         if (IsSerializable(f.FieldType)) found.Add(f);
                     }
@@ -42,7 +42,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (t.IsGenericType || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
-            return t.Namespace == "UnityEngine" && t.IsValueType || t.IsSerializable;
+            return t.Namespace == "UnityEngine" && t.IsValueType || (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         static object NewInstance(Type t)

@@ -243,6 +243,8 @@ public class JobTests
         game.Click("GameScreen/BuyCoins/Pack1/Buy");
         Assert.Contains("OnPurchaseFailed: FAIL. Product: '5btc'", game.Log);
         Assert.Equal("3", game.Text(Menu + "HeadPanel/Coins/Gold"));
+        game.Pay("5btc");
+        Assert.Equal(8, game.Settings().GetProperty("playerGold").GetInt32());
         game.Click("GameScreen/BuyCoins/Close");
         game.Click(Menu + "NoAds");
         Assert.Contains("OnPurchaseFailed: FAIL. Product: 'noads'", game.Log);
