@@ -148,15 +148,21 @@ public sealed class Game : IDisposable
         return IsShown("GameScreen/FinishMenu");
     }
 
-    // From the main menu, with every level open: the boss level with the metallic smasher,
-    // tapping the boss and the bugs until the round ends.
-    public void PlayBossLevel()
+    // From the main menu, with every level open: the boss story, its level selected and opened.
+    public void OpenBossLevel()
     {
         Do("click MainScreen/Roulette 10 640");
         Wait(1);
         Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
         Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
         Wait(3);
+    }
+
+    // From the main menu, with every level open: the boss level with the metallic smasher,
+    // tapping the boss and the bugs until the round ends.
+    public void PlayBossLevel()
+    {
+        OpenBossLevel();
         Click("GameScreen/LevelGuide/Close");
         Click("GameScreen/StartMenu/Tools/Smashers/Right");
         Click("GameScreen/StartMenu/Tools/Smashers/Buy");

@@ -485,11 +485,8 @@ public class JobTests
     {
         using var game = new Game();
         game.FillProgress();
-        game.Do("click MainScreen/Roulette 10 640");
-        game.Wait(1);
-        game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
-        game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
-        game.Wait(6);
+        game.OpenBossLevel();
+        game.Wait(3);
         const string boss = "GameSceneManager(Clone)/Bugs/Terminator";
         const string spawner = "GameSceneManager(Clone)/Spawners/SpawnerCharged0";
         var start = game.Position(boss);

@@ -274,11 +274,7 @@ public class SmashRules
     {
         using var game = new Game();
         game.FillProgress();
-        game.Do("click MainScreen/Roulette 10 640");
-        game.Wait(1);
-        game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
-        game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock2/LevelBoss/Number");
-        game.Wait(3);
+        game.OpenBossLevel();
         game.Click("GameScreen/LevelGuide/Close");
         game.Click(Menu + "Start");
         game.Wait(3);
