@@ -203,6 +203,22 @@ public static class Scenes
         return go.GetComponent<T>();
     }
 
+    static LevelGuideWindow LevelGuide(Transform root)
+    {
+        var guide = Window<LevelGuideWindow>("LevelGuide", root);
+        guide.levelImage = Img("Image", guide.transform, 0, 50, 500);
+        guide.txTitle = Label("Title", guide.transform, 0, 350);
+        Btn("Close", guide.transform, 0, -350, guide.Hide);
+        return guide;
+    }
+
+    static void NoAdsButton(Transform parent, float x, float y)
+    {
+        var noAds = Btn("NoAds", parent, x, y).gameObject.AddComponent<ButtonNoAds>();
+        noAds.canvasGroup = noAds.gameObject.AddComponent<CanvasGroup>();
+        noAds.GetComponent<Button>().onClick.AddListener(noAds.BuyNoads);
+    }
+
     // Level objects -------------------------------------------------------------------------------
 
     static GameObject Obstacle(string name, string sound)
@@ -455,7 +471,7 @@ public static class Scenes
         main.imgBtnPlay = play.GetComponent<Image>();
         main.blinkColor = Color.yellow;
 
-        main.wndLevelGuide = Window<LevelGuideWindow>("LevelGuide", root);
+        main.wndLevelGuide = LevelGuide(root);
         main.wndExit = Window<MSExitWindow>("ExitWindow", root);
         main.wndGallery = Window<MSGallery>("Gallery", root);
         main.wndAuthors = Window<AuthorsMenu>("Authors", root);
@@ -467,15 +483,9 @@ public static class Scenes
         main.btnGallery = galleryButton;
         Btn("HowToPlayButton", root, -250, 450, () => howToPlay.Show(true));
         Btn("Share", root, 250, -590, root.gameObject.AddComponent<GameShare>().Share);
-        var noAds = Btn("NoAds", root, -250, -590).gameObject.AddComponent<ButtonNoAds>();
-        noAds.canvasGroup = noAds.gameObject.AddComponent<CanvasGroup>();
-        noAds.GetComponent<Button>().onClick.AddListener(noAds.BuyNoads);
+        NoAdsButton(root, -250, -590);
         Ui("CheatSpot", root, 320, 620, 60, 60, typeof(MSActivateCheatPanel)).GetComponent<MSActivateCheatPanel>().cheatPanel = cheatPanel;
 
-        var guide = main.wndLevelGuide;
-        guide.levelImage = Img("Image", guide.transform, 0, 50, 500);
-        guide.txTitle = Label("Title", guide.transform, 0, 350);
-        Btn("Close", guide.transform, 0, -350, guide.Hide);
         Btn("Exit", main.wndExit.transform, -100, 0, main.wndExit.Exit);
         Btn("Cancel", main.wndExit.transform, 100, 0, main.wndExit.EscapeHandler);
         var gallery = main.wndGallery;
@@ -594,9 +604,7 @@ public static class Scenes
         menu.startHint.SetActive(false);
         var howToPlay = Window<HowToPlayMenu>("HowToPlay", root);
         Btn("HowToPlayButton", menu.transform, -250, -500, () => howToPlay.Show(false));
-        var noAds = Btn("NoAds", menu.transform, 250, -500).gameObject.AddComponent<ButtonNoAds>();
-        noAds.canvasGroup = noAds.gameObject.AddComponent<CanvasGroup>();
-        noAds.GetComponent<Button>().onClick.AddListener(noAds.BuyNoads);
+        NoAdsButton(menu.transform, 250, -500);
         Btn("Start", menu.transform, 0, -500, menu.StartGame);
         menu.cgLocalLight = Ui("LocalLight", menu.transform, 0, 0, 220, 220, typeof(Image), typeof(CanvasGroup)).GetComponent<CanvasGroup>();
         menu.cgGlobalLight = Ui("GlobalLight", menu.transform, 0, 0, UnityHost.ScreenWidth, UnityHost.ScreenHeight, typeof(Image), typeof(CanvasGroup)).GetComponent<CanvasGroup>();
@@ -693,11 +701,7 @@ public static class Scenes
         rate.txThanks = Ui("Thanks", rate.transform, 0, 0, 400, 100, typeof(CanvasGroup), typeof(Text)).GetComponent<CanvasGroup>();
         rate.txThanks.GetComponent<Text>().text = "Thank you!";
 
-        var guide = Window<LevelGuideWindow>("LevelGuide", root);
-        screen.levelGuideWindow = guide;
-        guide.levelImage = Img("Image", guide.transform, 0, 50, 500);
-        guide.txTitle = Label("Title", guide.transform, 0, 350);
-        Btn("Close", guide.transform, 0, -350, guide.Hide);
+        screen.levelGuideWindow = LevelGuide(root);
         Btn("Close", howToPlay.transform, 0, -350, howToPlay.Close);
         return root.gameObject;
     }

@@ -244,12 +244,9 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-
         public bool isInitialized { get { return gameObject.activeInHierarchy; } }
 
-        public void SetInteger(string name, int value) { integers[name] = value; }
-        public int GetInteger(string name) { return integers.TryGetValue(name, out var v) ? v : 0; }
+        public void SetInteger(string name, int value) { }
     }
 
     public sealed class Camera : Behaviour

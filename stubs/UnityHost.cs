@@ -75,8 +75,6 @@ namespace UnityEngine
             Engine.endOfFrame += () => OpenScene(scenes[buildIndex]);
         }
 
-        public static float FrameTime { get { return Time.fixedDeltaTime; } }
-
         public static void Frame()
         {
             Engine.Frame();
