@@ -74,29 +74,30 @@ public static class Levels
         boss.levelImageId = "picture_boss";
         boss.levelEndImageId = "picture_end";
         boss.layerObstacles = new[] { Place("Route", 0, 0) };
-        boss.layerBugs = new[] { Place("Terminator", -4.5f, -1.5f) };
+        boss.layerBugs = new[] { Place("Terminator", DotPosition(RoutePlaces - 1).x, DotPosition(RoutePlaces - 1).y) };
         boss.layerSpawners = Enumerable.Range(0, 3).Select(i => Place("SpawnerCharged" + i, SpawnerPosition(i).x, SpawnerPosition(i).y)).ToArray();
         return boss;
     }
 
-    // The boss's route: dots 0 to 14 lead once round a ring of 12 places, and dots 15 to 26, which
-    // the boss walks again and again, go round it once more. Each charged spawner stands inside the
-    // ring by its place; a dot at that place is an attack dot aimed at it.
-    public const int RouteDots = 27;
-    const int RingPlaces = 12;
-    static readonly int[] spawnerPlaces = { 4, 8, 12 };
+    // The boss's route, a racetrack of 16 places walked clockwise: up the left side (places 0 to
+    // 3), over the top arc, down the right side and back under the bottom arc. Dots 0 to 14 lead
+    // once round it, and dots 15 to 30, which the boss walks again and again, go round it once
+    // more. The charged spawners stand in a column inside it, each up and across from the attack
+    // dot aimed at it (places 0 to 2), so the boss's head, turned to a spawner, points the way the
+    // route goes on: its stops and hits keep it 2 units off the spawners, and the track keeps it
+    // within 3.3 of the middle, inside the camera's box through a burst's shake.
+    const int RoutePlaces = 16;
+    public const int RouteDots = 15 + RoutePlaces;
 
-    static int RingPlace(int dot) { return dot % RingPlaces + 1; }
-
-    static Vector2 RingPoint(int place, float radius)
+    public static Vector2 DotPosition(int dot)
     {
-        double angle = Math.PI - 2 * Math.PI * place / RingPlaces;
-        return new Vector2(radius * (float)Math.Cos(angle), radius * (float)Math.Sin(angle));
+        int side = dot % RoutePlaces / 4, step = dot % 4;
+        if (side % 2 == 0) return new Vector2(side == 0 ? -3 : 3, side == 0 ? -4 + 2 * step : 4 - 2 * step);
+        double angle = Math.PI * (side == 1 ? 1 - step / 4.0 : -step / 4.0);
+        return new Vector2(3 * (float)Math.Cos(angle), (side == 1 ? 4 : -4) + 3 * (float)Math.Sin(angle));
     }
 
-    public static Vector2 DotPosition(int dot) { return RingPoint(RingPlace(dot), 4.5f); }
+    public static int DotSpawner(int dot) { return dot % RoutePlaces < 3 ? dot % RoutePlaces : -1; }
 
-    public static int DotSpawner(int dot) { return Array.IndexOf(spawnerPlaces, RingPlace(dot)); }
-
-    public static Vector2 SpawnerPosition(int spawner) { return RingPoint(spawnerPlaces[spawner], 2.5f); }
+    public static Vector2 SpawnerPosition(int spawner) { return new Vector2(-0.2f, -1 + 2.5f * spawner); }
 }

@@ -335,7 +335,9 @@ public static class Scenes
         charged.triggerZone = zone.GetComponent<TriggerZone>();
         charged.triggerZone.spawner = charged;
         charged.cameraWaypoint = go.transform;
-        charged.spawnerTime = 40f;
+        // Each plasma hit restarts this time; the boss shoots the spawner again within one lap of
+        // its route with its stops (under 60 s).
+        charged.spawnerTime = 75f;
         charged.minRespawnTime = 3f;
         charged.maxRespawnTime = 5f;
         return go;
@@ -348,6 +350,7 @@ public static class Scenes
         blink.spriteRenderer = go.GetComponent<SpriteRenderer>();
         blink.images = new[] { Blank(name + "1"), Blank(name + "2") };
         blink.playOnAwake = true;
+        blink.OnComplete.AddListener(() => go.SetActive(false));
         go.SetActive(false);
         return blink;
     }

@@ -1,5 +1,7 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 // One test for each job of ../shared/JOBS.md, played through the console host as a player would.
@@ -360,6 +362,11 @@ public class JobTests
         game.FillProgress();
         game.PlayBossLevel();
         Assert.Equal("Victory!", game.Text("GameScreen/LevelOverMessage"));
+        Assert.True(game.IsShown("GameSceneManager(Clone)/Tray/BossWreck(Clone)"));
+        Assert.Equal(3, game.Show("GameSceneManager(Clone)/Obstacles").Count(l => l.Contains("/SpawnerWreck(Clone)")));
+        var bar = game.Static("BossLifesBar", "instance");
+        var hearts = (IEnumerable)bar.GetType().GetField("lifes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
+        Assert.Equal(3, hearts.Cast<dynamic>().Count(heart => (bool)heart.isLost));
         Assert.Contains("HandleAdLoaded", game.Log);
         Assert.Equal("22.Story 22\\n<color=red>BOSS!!!</color>", game.Text("GameScreen/LevelGuide/Title"));
         Assert.True(game.Settings().GetProperty("isGameFinish").GetBoolean());
