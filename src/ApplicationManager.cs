@@ -179,7 +179,6 @@ public class ApplicationManager : MonoBehaviour
 
     public static void PlayNextGameScene()
     {
-        isLevelReplayed = false;
         var level = playerSettings.GetNextLevelProgress(ApplicationManager.currentStoryId, ApplicationManager.currentLevelId);
         if (level != null && !level.isLock)
         {
@@ -191,6 +190,7 @@ public class ApplicationManager : MonoBehaviour
         {
             ApplicationManager.ShowMainMenu(() => { MainScreen.instance.wndAuthors.Show(true); });
         }
+        isLevelReplayed = false;
     }
 
     public static void ShowMainMenu(Callback callback = null)

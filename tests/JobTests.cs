@@ -449,12 +449,18 @@ public class JobTests
     {
         using var game = new Game();
         game.FillProgress();
-        game.Do("click MainScreen/Roulette 700 640");
-        game.Wait(1);
-        game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock1/Level1/Number");
-        game.StartSelectedLevel();
+        game.Click(Block0 + "Level5/Number");
+        game.Wait(3);
+        game.Click(Menu + "Start");
+        Assert.True(game.WaitForFinish(30, true));
+        game.Click("GameScreen/FinishMenu/Victory/Next");
+        game.Wait(4);
+        game.Click("GameScreen/LevelGuide/Close");
+        game.Click(Menu + "Start");
+        game.Wait(3);
         game.SmashAll();
         Assert.True(game.WaitForFinish(5));
+        Assert.Equal("STAGE 2-1", game.Text("GameScreen/FinishMenu/Victory/StageLevel"));
         Assert.True(game.IsShown("GameScreen/FinishMenu/RateUs"));
         game.Click("GameScreen/FinishMenu/RateUs/Panel/Stars/Star4");
         game.Click("GameScreen/FinishMenu/RateUs/Panel/Rate");
@@ -462,6 +468,14 @@ public class JobTests
         Assert.Contains("AndroidJava: com.tag.nativepopup.PopupManager.OpenAppRatingPage(market://details?id=", game.Log);
         Assert.False(game.IsShown("GameScreen/FinishMenu/RateUs"));
         Assert.False(game.Settings().GetProperty("showRateWindow").GetBoolean());
+        game.Click("GameScreen/FinishMenu/Victory/Menu");
+        game.Wait(4);
+        game.Do("click MainScreen/Roulette 700 640");
+        game.Wait(1);
+        game.Click("MainScreen/Roulette/Viewport/Content/StoryBlock1/Level1/Number");
+        WinFirstLevel(game);
+        Assert.Equal("STAGE 2-1", game.Text("GameScreen/FinishMenu/Victory/StageLevel"));
+        Assert.False(game.IsShown("GameScreen/FinishMenu/RateUs"));
     }
 
     [Fact]
