@@ -272,7 +272,8 @@ public static class Scenes
     static Beetlz Bug(string type, float speed, Type ability)
     {
         var go = new GameObject(type, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(AudioManagerElement), typeof(Beetlz), ability, typeof(BeetlzMoveScript));
-        go.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
+        // A thin body along the bug's heading: turning to a hideaway's centre never draws it out.
+        go.GetComponent<BoxCollider2D>().size = new Vector2(0.1f, 0.8f);
         Sounds(go, "BugHit");
         var bug = go.GetComponent<Beetlz>();
         bug.Type = (BeetlzType)Enum.Parse(typeof(BeetlzType), type);
@@ -648,7 +649,7 @@ public static class Scenes
             var item = Ui(name, tools.wndBuyItem.transform, 0, 100, 400, 300, typeof(ShopItem)).GetComponent<ShopItem>();
             item.itemType = ShopItemType.Smasher;
             item.smasherType = (SmasherType)Enum.Parse(typeof(SmasherType), name);
-            item.button = Btn("Buy", item.transform, 0, -100, tools.BuySmasher).gameObject;
+            item.button = Btn("Buy", item.transform, 0, -100, tools.BuySmasher, tools.wndBuyItem.Close).gameObject;
             item.txPrice = Label("Price", item.transform, 0, -150);
             tools.wndBuyItem.items.Add(item);
         }
@@ -657,7 +658,7 @@ public static class Scenes
             var item = Ui(type.ToString(), tools.wndBuyItem.transform, 0, 100, 400, 300, typeof(ShopItem)).GetComponent<ShopItem>();
             item.itemType = ShopItemType.AdvancedItem;
             item.advancedItemType = type;
-            item.button = Btn("Buy", item.transform, 0, -100, type == AdvancedItemType.Life ? (UnityAction)tools.BuyAdvancedLife : tools.BuyAdvancedPoison).gameObject;
+            item.button = Btn("Buy", item.transform, 0, -100, type == AdvancedItemType.Life ? (UnityAction)tools.BuyAdvancedLife : tools.BuyAdvancedPoison, tools.wndBuyItem.Close).gameObject;
             item.txPrice = Label("Price", item.transform, 0, -150);
             tools.wndBuyItem.items.Add(item);
         }
