@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -37,11 +38,19 @@ public class JobTests
     public void BrowseTheStories()
     {
         using var game = new Game();
+        Assert.True(game.IsShown("MainScreen/GalleryButton/Picture1/Image"));
+        WinFirstLevel(game);
+        game.Click("GameScreen/FinishMenu/Victory/Menu");
+        game.Wait(4);
+        game.Click(Block0 + "Level1/Number");
+        game.Wait(1);
+        Assert.False(game.IsShown("MainScreen/BottomPanel/Logo"));
         game.Do("click MainScreen/Roulette 700 640");
         game.Wait(1);
         Assert.Equal("2", game.Text("MainScreen/StoryNumber"));
         Assert.Equal("Story 2", game.Text("MainScreen/StoryName"));
         Assert.True(game.IsShown("MainScreen/BottomPanel/Logo"));
+        Assert.False(game.IsShown("MainScreen/GalleryButton/Picture1/Image"));
         game.Do("click MainScreen/Roulette 10 640");
         game.Wait(1);
         game.Do("click MainScreen/Roulette 10 640");
@@ -88,6 +97,16 @@ public class JobTests
         game.Click("MainScreen/Gallery/Picture1/Image");
         game.Wait(1);
         Assert.True(game.IsShown("MainScreen/LevelGuide"));
+        game.Do("key Escape");
+        game.Do("key Escape");
+        game.FillProgress();
+        game.PlayBossLevel();
+        game.Click("GameScreen/FinishMenu/Victory/Menu");
+        game.Wait(4);
+        game.Click("MainScreen/GalleryButton");
+        game.Click("MainScreen/Gallery/EndPicture/Image");
+        game.Wait(1);
+        Assert.Equal("22.Story 22\\n<color=red>BOSS!!!</color>", game.Text("MainScreen/LevelGuide/Title"));
     }
 
     [Fact]
@@ -194,6 +213,13 @@ public class JobTests
         game.Click("MainScreen/Play");
         game.Wait(3);
         Assert.False(game.IsShown("GameScreen/LevelGuide"));
+        game.Do("key Escape");
+        game.Wait(4);
+        game.FillProgress();
+        game.OpenBossLevel();
+        Assert.Equal("<color=red>BOSS!!!</color>", game.Text(Menu + "HeadPanel/LevelNumber"));
+        Assert.Equal("∞", game.Text(Menu + "BugsBar/Terminator/Count"));
+        Assert.Equal("∞", game.Text(Menu + "BugsBar/Brown/Count"));
     }
 
     [Fact]
@@ -211,6 +237,15 @@ public class JobTests
         Assert.True(game.IsShown(Menu + "Tools/Smashers/Standart"));
         Assert.False(game.IsShown(Menu + "Tools/Smashers/Buy"));
         Assert.True(game.IsShown(Menu + "Tools/Smashers/Spiral"));
+        game.Pay("5btc");
+        game.Click(Menu + "Tools/Smashers/Right");
+        game.Click(Menu + "Tools/Smashers/Buy");
+        game.Click(Menu + "Tools/Smashers/Left");
+        game.Click("GameScreen/LevelGuide/Close");
+        game.Click(Menu + "Start");
+        game.Wait(1);
+        Assert.True(game.IsShown("GameScreen/TouchField/Standart"));
+        Assert.False(game.IsShown("GameScreen/TouchField/Metallic"));
     }
 
     [Fact]
@@ -231,6 +266,12 @@ public class JobTests
         Assert.True(game.IsShown("GameScreen/BuyCoinsAsk"));
         Assert.Equal(0, game.Settings().GetProperty("playerGold").GetInt32());
         Assert.True(game.Settings().GetProperty("AdvancedLife").GetBoolean());
+        game.Click("GameScreen/BuyCoinsAsk/No");
+        game.Pay("5btc");
+        game.Click("GameScreen/BuyItem/Metallic/Buy");
+        Assert.False(game.IsShown("GameScreen/BuyItem"));
+        Assert.Equal("0", game.Text(Menu + "HeadPanel/Coins/Gold"));
+        Assert.Equal(1, game.Settings().GetProperty("shopSmashers")[1].GetInt32());
     }
 
     [Fact]
@@ -261,6 +302,7 @@ public class JobTests
         game.Wait(3);
         game.Click("GameScreen/LevelGuide/Close");
         game.Click(Menu + "Tools/Life/Buy");
+        game.Click(Menu + "Tools/Poison/Buy");
         game.Click(Menu + "Start");
         game.Wait(4);
         Assert.False(game.IsShown(Menu));
@@ -270,6 +312,8 @@ public class JobTests
         var before = game.Bugs();
         game.Wait(0.5f);
         Assert.NotEqual(before, game.Bugs());
+        // Poisoned, the bugs run at half speed: under 45 pixels (0.65 units) in 0.5 s.
+        Assert.All(game.Bugs().Join(before, b => b.name, b => b.name, (a, b) => Math.Abs(a.x - b.x) + Math.Abs(a.y - b.y)), moved => Assert.InRange(moved, 0, 45));
         dynamic audio = game.Static("AudioManager", "instance");
         Assert.Equal("GameMusic", (string)audio.musicSource.clip.name);
     }
@@ -429,19 +473,27 @@ public class JobTests
     [Fact]
     public void InterstitialAds()
     {
-        using var game = new Game(remoteSettings: "{\"show_ads_after_level_win\": 1}");
-        WinFirstLevel(game);
-        game.Click("GameScreen/FinishMenu/Victory/Next");
-        Assert.Contains("HandleAdOpened event received", game.Log);
-        game.Wait(4);
-        game.Pay("noads");
-        game.Click(Menu + "Start");
+        using var game = new Game(remoteSettings: "{\"show_ads_after_level_win\": 2}");
+        int Ads() => game.Log.Split("HandleAdOpened").Length - 1;
+        void WinAndGoOn()
+        {
+            if (game.IsShown("GameScreen/LevelGuide")) game.Click("GameScreen/LevelGuide/Close");
+            game.Click(Menu + "Start");
+            game.Wait(3);
+            Assert.True(game.WaitForFinish(10, true));
+            game.Click("GameScreen/FinishMenu/Victory/Next");
+            game.Wait(4);
+        }
+        game.Click("MainScreen/Play");
         game.Wait(3);
-        game.SmashAll();
-        Assert.True(game.WaitForFinish(5));
-        int before = game.Log.Split("HandleAdOpened").Length;
-        game.Click("GameScreen/FinishMenu/Victory/Next");
-        Assert.Equal(before, game.Log.Split("HandleAdOpened").Length);
+        WinAndGoOn();
+        Assert.Equal(0, Ads());
+        WinAndGoOn();
+        Assert.Equal(1, Ads());
+        game.Pay("noads");
+        WinAndGoOn();
+        WinAndGoOn();
+        Assert.Equal(1, Ads());
     }
 
     [Fact]
@@ -485,6 +537,7 @@ public class JobTests
         game.Click("MainScreen/Share");
         Assert.Contains("AndroidJava: android.content.Intent.setAction(android.content.Intent.ACTION_SEND)", game.Log);
         Assert.Contains("startActivity(android.content.Intent.createChooser)", game.Log);
+        Assert.Contains("EXTRA_TEXT, " + GameShare.Title + "\n\n" + GameShare.Description + "\n\n" + GameShare.trailerLink + ")", game.Log);
     }
 
     [Fact]
