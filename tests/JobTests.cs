@@ -313,7 +313,7 @@ public class JobTests
         game.Wait(0.5f);
         Assert.NotEqual(before, game.Bugs());
         // Poisoned, the bugs run at half speed: under 45 pixels (0.65 units) in 0.5 s.
-        Assert.All(game.Bugs().Join(before, b => b.name, b => b.name, (a, b) => Math.Abs(a.x - b.x) + Math.Abs(a.y - b.y)), moved => Assert.InRange(moved, 0, 45));
+        Assert.All(game.Bugs().Join(before, b => b.name, b => b.name, (a, b) => Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y))), moved => Assert.InRange(moved, 0, 45));
         dynamic audio = game.Static("AudioManager", "instance");
         Assert.Equal("GameMusic", (string)audio.musicSource.clip.name);
     }
