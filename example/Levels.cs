@@ -85,7 +85,7 @@ public static class Levels
     // more. The charged spawners stand in a column inside it, each up and across from the attack
     // dot aimed at it (places 0 to 2), so the boss's head, turned to a spawner, points the way the
     // route goes on: its stops and hits keep it 2 units off the spawners, and the track keeps it
-    // within 3.3 of the middle, inside the camera's box through a burst's shake.
+    // within about 3.3 of the middle, inside the camera's box through a burst's shake.
     const int RoutePlaces = 16;
     public const int RouteDots = 15 + RoutePlaces;
 
