@@ -109,7 +109,7 @@ public class BeetlzMoveScript : MonoBehaviour {
             }
             if (RouteDirection == "Left") {
                 for (int i = 0; i < LeftRayHits.Count; i++) {
-                    SpeedCoef = SpeedCoef - LeftRayHits[i].distance;
+                    SpeedCoef = SpeedCoef - (RayLenght - LeftRayHits[i].distance) / (RayLenght * RaysCount);
                     AngleCoef = AngleCoef + (RayLenght - LeftRayHits[i].distance) * AngleCoefMultiplier;
                 }
                 RouteType = 2; // Направление отворота налево
@@ -131,7 +131,7 @@ public class BeetlzMoveScript : MonoBehaviour {
             }
             if (RouteDirection == "Right") {
                 for (int i = 0; i < RightRayHits.Count; i++) {
-                    SpeedCoef = SpeedCoef - RightRayHits[i].distance;
+                    SpeedCoef = SpeedCoef - (RayLenght - RightRayHits[i].distance) / (RayLenght * RaysCount);
                     AngleCoef = AngleCoef + (RayLenght - RightRayHits[i].distance) * AngleCoefMultiplier;
                 }
                 RouteType = 1; // Направление отворота направо

@@ -348,13 +348,19 @@ public class JobTests
     {
         using var game = new Game();
         game.StartSelectedLevel();
-        bool signShown = false;
-        for (int i = 0; i < 120 && !game.IsShown("GameScreen/FinishMenu"); i++)
+        bool signShown = false, backwards = false;
+        var gsm = game.Static("GameSceneManager", "instance");
+        var bugs = (IEnumerable)gsm.GetType().GetField("bugs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gsm);
+        for (int i = 0; i < 3000 && !game.IsShown("GameScreen/FinishMenu"); i++)
         {
             signShown |= game.IsShown("GameSceneManager(Clone)/Tray/AttentionSign(Clone)");
-            game.Wait(0.5f);
+            // A bug steering round an obstacle slows down, but runs on along its heading.
+            var headings = bugs.Cast<dynamic>().Select(b => (body: b.GetComponent(game.Type("UnityEngine.Rigidbody2D")), up: b.transform.up)).ToList();
+            game.Wait(0.02f);
+            backwards |= headings.Any(h => h.body.velocity.x * h.up.x + h.body.velocity.y * h.up.y < -1e-4f);
         }
         Assert.True(signShown);
+        Assert.False(backwards);
         Assert.Equal("No more lives!", game.Text("GameScreen/LevelOverMessage"));
         Assert.True(game.IsShown("GameScreen/FinishMenu/GameOver"));
         Assert.Equal("0/3", game.Text("GameScreen/FinishMenu/GameOver/Kills"));
