@@ -79,15 +79,13 @@ public static class Levels
         return boss;
     }
 
-    // The boss's route, a racetrack of 16 places walked clockwise: up the left side (places 0 to
-    // 3), over the top arc, down the right side and back under the bottom arc. Dots 0 to 14 lead
-    // once round it, and dots 15 to 30, which the boss walks again and again, go round it once
-    // more. The charged spawners stand in a column inside it, each up and across from the attack
-    // dot aimed at it (places 0 to 2), so the boss's head, turned to a spawner, points the way the
-    // route goes on: its stops and hits keep it 2 units off the spawners, and the track keeps it
-    // within about 3.3 of the middle, inside the camera's box through a burst's shake.
-    const int RoutePlaces = 16;
-    public const int RouteDots = 15 + RoutePlaces;
+    // The boss's route, a racetrack of 16 dots walked clockwise, again and again: up the left side
+    // (dots 0 to 3), over the top arc, down the right side and back under the bottom arc. The
+    // charged spawners stand in a column inside it, each up and across from the attack dot aimed
+    // at it (dots 0 to 2), so the boss's head, turned to a spawner, points the way the route goes
+    // on: its stops and hits keep it 2 units off the spawners, and the track keeps it within about
+    // 3.3 of the middle, inside the camera's box through a burst's shake.
+    public const int RoutePlaces = 16;
 
     public static Vector2 DotPosition(int dot)
     {

@@ -298,7 +298,7 @@ public class BeetlzTerminator : Beetlz
     {
         if (currentRoutePosition + 1 >= currentRoute.Count)
         {
-            currentRoutePosition = 15;
+            currentRoutePosition = 0;
         }
         else
             currentRoutePosition++;

@@ -420,6 +420,23 @@ public class JobTests
         Assert.Contains("HandleAdLoaded", game.Log);
         Assert.Equal("22.Story 22\\n<color=red>BOSS!!!</color>", game.Text("GameScreen/LevelGuide/Title"));
         Assert.True(game.Settings().GetProperty("isGameFinish").GetBoolean());
+
+        // Replayed and spared, the boss walks from its first dot round to its last, and on to its first again.
+        game.Click("GameScreen/LevelGuide/Close");
+        game.Click("GameScreen/FinishMenu/Victory/Replay");
+        game.Wait(3);
+        game.Click("GameScreen/StartMenu/Start");
+        game.Wait(3);
+        int reached = 0;
+        for (int i = 0; i < 1500 && reached < 3; i++)
+        {
+            var boss = game.Bugs().First(b => b.name == "Terminator");
+            foreach (var bug in game.Bugs().Where(b => Math.Abs(b.x - boss.x) + Math.Abs(b.y - boss.y) > 150)) game.Smash(bug.x, bug.y);
+            var dot = game.Position("GameSceneManager(Clone)/Obstacles/Route/Dot" + (reached == 1 ? 15 : 0));
+            if (Math.Abs(dot.x - boss.x) + Math.Abs(dot.y - boss.y) < 40) reached++;
+            game.Wait(0.1f);
+        }
+        Assert.Equal(3, reached);
     }
 
     [Fact]
