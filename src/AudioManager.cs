@@ -99,6 +99,7 @@ public class AudioManager : MonoBehaviour
         AudioSource tmpAS = tmpSoundGO.GetComponent<AudioSource>();
         tmpAS.mute = isSoundMute;
         tmpAS.transform.SetParent(AudioManager.instance.soundSourcesBox);
+        AudioManager.instance.soundSources.Add(tmpAS);
         tmpAS.PlayOneShot(soundCollection[clip]);
     }
 

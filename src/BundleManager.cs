@@ -25,7 +25,7 @@ public static class BundleManager
         get
         {
             string platform = (EditorReplace.Length > 0) ? EditorReplace : Application.platform.ToString().Replace("IPhonePlayer", "iOS");
-            if ((Application.platform == RuntimePlatform.WSAPlayerARM || Application.platform == RuntimePlatform.WSAPlayerARM))
+            if ((Application.platform == RuntimePlatform.WSAPlayerX86 || Application.platform == RuntimePlatform.WSAPlayerX64 || Application.platform == RuntimePlatform.WSAPlayerARM))
                 platform = "WSAPlayer";
             return platform;
         }
@@ -43,7 +43,7 @@ public static class BundleManager
                 result = "jar:file://" + Application.dataPath + "!/assets";
             else if (Application.platform == RuntimePlatform.IPhonePlayer)
                 result = Application.dataPath + "/Raw";
-            else if (Application.platform == RuntimePlatform.WSAPlayerARM || Application.platform == RuntimePlatform.WSAPlayerARM)
+            else if (Application.platform == RuntimePlatform.WSAPlayerX86 || Application.platform == RuntimePlatform.WSAPlayerX64 || Application.platform == RuntimePlatform.WSAPlayerARM)
                 result = Application.streamingAssetsPath + "/";
         }
 
@@ -78,7 +78,7 @@ public static class BundleManager
                 assetsData = System.IO.File.ReadAllText(localAssetPath);
             }
         }
-        else if ((Application.platform == RuntimePlatform.WSAPlayerARM || Application.platform == RuntimePlatform.WSAPlayerARM))
+        else if ((Application.platform == RuntimePlatform.WSAPlayerX86 || Application.platform == RuntimePlatform.WSAPlayerX64 || Application.platform == RuntimePlatform.WSAPlayerARM))
         {
             if (System.IO.File.Exists(localAssetPath))
             {

@@ -33,7 +33,7 @@ public class Level
 
     public void SetUnlock()
     {
-        isLock = true;
+        isLock = false;
     }
 
     public void RefreshProgress(LevelResult result)

@@ -1,6 +1,6 @@
 /*
- * A projectile that, after Init, flies every frame; when it touches a collider tagged Obstacle, it
- * spawns a fire burst there and destroys both the obstacle and itself.
+ * A projectile that, after Init, flies every frame the game is not paused; when it touches a
+ * collider tagged Obstacle, it spawns a fire burst there and destroys both the obstacle and itself.
  */
 using UnityEngine;
 
@@ -23,11 +23,10 @@ public class PlasmaShot : MonoBehaviour
 
     private void Update()
     {
-        if (!isInit)
+        if (!isInit || GameSceneManager.GetPause())
             return;
 
-        // direction is not normalized, so its length multiplies the speed, and this projectile
-        // keeps moving while the game is paused.
+        // direction is not normalized, so its length multiplies the speed.
         transform.Translate(direction * Time.deltaTime * moveSpeed);
 
         if((transform.position - startPosition).magnitude > lifeTime)

@@ -18,6 +18,8 @@ namespace UnityEngine
         Android = 11,
         LinuxPlayer = 13,
         LinuxEditor = 16,
+        WSAPlayerX64 = 18,
+        WSAPlayerX86 = 19,
         WSAPlayerARM = 20
     }
 

@@ -123,6 +123,14 @@ public class JobTests
             Assert.True((bool)again.Static("AudioManager", "isSoundMute"));
         }
         game.StartSelectedLevel();
+        // Sounds that overlap the four sources get more sources, which later sounds reuse.
+        int Sources()
+        {
+            for (int i = 0; i < 6; i++) game.Do("click GameScreen/TouchField 360 60");
+            game.Wait(2);
+            return game.Show("AudioManager/Sounds").Length;
+        }
+        Assert.Equal(Sources(), Sources());
         game.Do("key Escape");
         game.Click("GameScreen/PauseMenu/Music");
         Assert.False((bool)game.Static("AudioManager", "isMusicMute"));
