@@ -123,7 +123,7 @@ public class AdsManager : MonoBehaviour {
         if (instance.interstitial.IsLoaded ()) {
             instance.interstitial.Show ();
         } else {
-            instance.RequestInterstitial();
+            instance.RequestIntersitial();
         }
     }    
 

@@ -160,6 +160,7 @@ public class Beetlz : MonoBehaviour {
     #region Instantiate-Methods.
     protected virtual void InstantiateDeadSpot() {
         if (!DeadSpot) {
+            Destroy();
             return;
         }
 

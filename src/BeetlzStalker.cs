@@ -28,7 +28,7 @@ public class BeetlzStalker : MonoBehaviour, BeetlzIAbility {
     }
 
     public void Init() {
-        repeatTime = startHides[Random.Range(0, 4)];
+        repeatTime = startHides[Random.Range(0, startHides.Length)];
 
         var renderers = GetComponentsInChildren<SpriteRenderer>();
 

@@ -17,7 +17,7 @@ public class CameraZoom : MonoBehaviour
 
     public float GetTimePercent
     {
-        get { return currentTime / Seconds * 100; }
+        get { return Mathf.Clamp(currentTime / Seconds * 100, 0, 100); }
     }
 
     public void StartZooming()

@@ -122,6 +122,11 @@ public class MSStoryBlock : MonoBehaviour {
     }
 
     public void SelectLevel(int id) {
+        if (id < 0 && selectedLevel >= 0) {
+            levels[selectedLevel].txNumber.transform.localScale = Vector3.one;
+            levelBoss.txNumber.transform.localScale = Vector3.one;
+        }
+
         prevSelectedLevel       = selectedLevel;
         selectedLevel           = id;
 

@@ -179,6 +179,7 @@ public class MainScreen : MonoBehaviour, IMenuElement, IEscapeHandler
 
     public static void SelfDestroy()
     {
+        _handlers.Clear();
         Destroy(instance.gameObject);
     }
 

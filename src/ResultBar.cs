@@ -36,7 +36,7 @@ public class ResultBar : MonoBehaviour
         txAccuracy.text = result.resultAccuracy.ToString() + "%";
 
         float colorTime = Mathf.Lerp(0, colors.Length, result.resultAccuracy / 100f);
-        int gradeIndex = Mathf.Clamp(((int)colorTime - 1), 0, (colors.Length));    
+        int gradeIndex = Mathf.Clamp(((int)colorTime), 0, (colors.Length - 1));    
         txAccuracy.color = colors[gradeIndex];
         txTime.color = (result.resultIsGameOver && result.gameMode == GameModeType.Spawner) ? Color.red : Color.white;
 

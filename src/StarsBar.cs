@@ -29,6 +29,7 @@ public class StarsBar : MonoBehaviour
                 starsList[i].color = Color.Lerp(Color.black, Color.white, deltaTime);
                 deltaTime += Time.deltaTime;
             }
+            starsList[i].color = Color.white;
         }
     }
 
