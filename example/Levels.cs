@@ -74,7 +74,7 @@ public static class Levels
         boss.levelImageId = "picture_boss";
         boss.levelEndImageId = "picture_end";
         boss.layerObstacles = new[] { Place("Route", 0, 0) };
-        boss.layerBugs = new[] { Place("Terminator", DotPosition(RoutePlaces - 1).x, DotPosition(RoutePlaces - 1).y) };
+        boss.layerBugs = new[] { Place("Terminator", DotPosition(RouteDots - 1).x, DotPosition(RouteDots - 1).y) };
         boss.layerSpawners = Enumerable.Range(0, 3).Select(i => Place("SpawnerCharged" + i, SpawnerPosition(i).x, SpawnerPosition(i).y)).ToArray();
         return boss;
     }
@@ -85,17 +85,17 @@ public static class Levels
     // at it (dots 0 to 2), so the boss's head, turned to a spawner, points the way the route goes
     // on: its stops and hits keep it 2 units off the spawners, and the track keeps it within about
     // 3.3 of the middle, inside the camera's box through a burst's shake.
-    public const int RoutePlaces = 16;
+    public const int RouteDots = 16;
 
     public static Vector2 DotPosition(int dot)
     {
-        int side = dot % RoutePlaces / 4, step = dot % 4;
+        int side = dot / 4, step = dot % 4;
         if (side % 2 == 0) return new Vector2(side == 0 ? -3 : 3, side == 0 ? -4 + 2 * step : 4 - 2 * step);
         double angle = Math.PI * (side == 1 ? 1 - step / 4.0 : -step / 4.0);
         return new Vector2(3 * (float)Math.Cos(angle), (side == 1 ? 4 : -4) + 3 * (float)Math.Sin(angle));
     }
 
-    public static int DotSpawner(int dot) { return dot % RoutePlaces < 3 ? dot % RoutePlaces : -1; }
+    public static int DotSpawner(int dot) { return dot < 3 ? dot : -1; }
 
     public static Vector2 SpawnerPosition(int spawner) { return new Vector2(-0.2f, -1 + 2.5f * spawner); }
 }

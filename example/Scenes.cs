@@ -233,7 +233,7 @@ public static class Scenes
     static GameObject Route()
     {
         var route = new GameObject("Route").AddComponent<WaypointsRoute>();
-        for (int i = 0; i < Levels.RoutePlaces; i++)
+        for (int i = 0; i < Levels.RouteDots; i++)
         {
             var dot = Child("Dot" + i, route.gameObject, Levels.DotPosition(i).x, Levels.DotPosition(i).y, typeof(WaypopointDot)).GetComponent<WaypopointDot>();
             dot.speed = 0.8f;

@@ -359,11 +359,12 @@ public class JobTests
         bool signShown = false, backwards = false;
         var gsm = game.Static("GameSceneManager", "instance");
         var bugs = (IEnumerable)gsm.GetType().GetField("bugs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gsm);
+        var rigidbody = game.Type("UnityEngine.Rigidbody2D");
         for (int i = 0; i < 3000 && !game.IsShown("GameScreen/FinishMenu"); i++)
         {
             signShown |= game.IsShown("GameSceneManager(Clone)/Tray/AttentionSign(Clone)");
             // A bug steering round an obstacle slows down, but runs on along its heading.
-            var headings = bugs.Cast<dynamic>().Select(b => (body: b.GetComponent(game.Type("UnityEngine.Rigidbody2D")), up: b.transform.up)).ToList();
+            var headings = bugs.Cast<dynamic>().Select(b => (body: b.GetComponent(rigidbody), up: b.transform.up)).ToList();
             game.Wait(0.02f);
             backwards |= headings.Any(h => h.body.velocity.x * h.up.x + h.body.velocity.y * h.up.y < -1e-4f);
         }
@@ -438,8 +439,9 @@ public class JobTests
         int reached = 0;
         for (int i = 0; i < 1500 && reached < 3; i++)
         {
-            var boss = game.Bugs().First(b => b.name == "Terminator");
-            foreach (var bug in game.Bugs().Where(b => Math.Abs(b.x - boss.x) + Math.Abs(b.y - boss.y) > 150)) game.Smash(bug.x, bug.y);
+            var bugs = game.Bugs();
+            var boss = bugs.First(b => b.name == "Terminator");
+            foreach (var bug in bugs.Where(b => Math.Abs(b.x - boss.x) + Math.Abs(b.y - boss.y) > 150)) game.Smash(bug.x, bug.y);
             var dot = game.Position("GameSceneManager(Clone)/Obstacles/Route/Dot" + (reached == 1 ? 15 : 0));
             if (Math.Abs(dot.x - boss.x) + Math.Abs(dot.y - boss.y) < 40) reached++;
             game.Wait(0.1f);
