@@ -12,7 +12,7 @@ public class BeetlzShadowScript : MonoBehaviour {
             return;
         }
 
-        LightDirection = 0.05f;
+        LightDirection = ApplicationManager.LightDirection;
     }
 
     void LateUpdate () {

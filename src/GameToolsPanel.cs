@@ -99,7 +99,7 @@ public class GameToolsPanel : MonoBehaviour {
 
 	public void BuyAdvancedLife(){
 		if (!CheckGold(IAPManager.advancedItemsPrice[AdvancedItemType.Life])) {
-			wndBuyItem.Show(ShopItemType.AdvancedItem, 1);
+			wndBuyItem.Show(ShopItemType.AdvancedItem, (int)AdvancedItemType.Life);
 			wndBuyCoinsAsk.Show();
 
 			return;

@@ -12,7 +12,7 @@ public class MSStatisticPanel : MonoBehaviour {
 
     public void Init(Level level, int gameMode) {
         txTime.text              = level.time.ToString("f2");
-        txKills.text             = level.kills.ToString() + ((gameMode == 0) ? "/" + level.levelSpawned.ToString() : string.Empty);
+        txKills.text             = level.kills.ToString() + ((gameMode == (int)GameModeType.Standart) ? "/" + level.levelSpawned.ToString() : string.Empty);
         txAccuracy.text          = level.accuracy.ToString() + "%";
     }
 }

@@ -6,7 +6,7 @@ public class Shadow : MonoBehaviour
     GameObject _shadow;
     SpriteRenderer _shadowRender;
     float LightDirection = 0.07f;
-    public float zCorrection = -0.1f;
+    public float zCorrection = ApplicationManager.zShadowCorrection;
     private void Start()
     {
         _object = this.gameObject;

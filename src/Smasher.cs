@@ -94,7 +94,7 @@ public class Smasher : MonoBehaviour {
 			DangerousObstacle dab = colls[i].GetComponent<DangerousObstacle>();
 
 			if (dab && dab.enabled) {
-				if (smasherId != 1) {
+				if (smasherId != (int)SmasherType.Metallic) {
 					if (sfx) {
 						sfx.Play(0);
 					}

@@ -45,8 +45,8 @@ public class Spawner1 : MonoBehaviour
         }
         isInit = true;
         if(ApplicationManager.playerSettings.AdvancedPoison) {
-            minRespawnTime *= 2;
-            maxRespawnTime *= 2;
+            minRespawnTime *= GameSceneManager.poisonSlowSpawnRate;
+            maxRespawnTime *= GameSceneManager.poisonSlowSpawnRate;
         }
     }
 
@@ -81,7 +81,7 @@ public class Spawner1 : MonoBehaviour
             newBeetlzScript.SetPaused(isPaused);
             newBeetlzScript.MakeBugAwake(true);
             if(ApplicationManager.instance && ApplicationManager.playerSettings.AdvancedPoison) {
-                newBeetlzScript.SetSpeed(0.5f);
+                newBeetlzScript.SetSpeed(GameSceneManager.poisonSlowSpeedRate);
             }
             GameSceneManager.BugSpawned(newBeetlzScript);
     }
