@@ -300,7 +300,7 @@ public class ApplicationManager : MonoBehaviour
 
     public static void LoadSettings()
     {
-        GamePlayerSettings tmp = (GamePlayerSettings)ResourceManager.LoadData(ResourceManager.settingsPath());
+        GamePlayerSettings tmp = ResourceManager.LoadData(ResourceManager.settingsPath());
         playerSettings = tmp != null ? tmp : new GamePlayerSettings();
         SetLastPlayedStory(playerSettings.playerLastPlayedStory);
     }
@@ -489,11 +489,9 @@ public class ApplicationManager : MonoBehaviour
         Vector2 botRigthCorner = Camera.main.ScreenToWorldPoint(new Vector2(screenWidth, 0));
         Vector2 topLeftCorner = Camera.main.ScreenToWorldPoint(new Vector2(0, screenHeight));
 
-        Vector3 newRwPos = new Vector3(Mathf.Clamp(pos.x, botLeftCorner.x + offsetX, botRigthCorner.x - offsetX),
-                                       Mathf.Clamp(pos.y, botLeftCorner.y + offsetBotY, topLeftCorner.y - offsetTopY),
-                                       pos.z);
-
-        return newRwPos;
+        return new Vector3(Mathf.Clamp(pos.x, botLeftCorner.x + offsetX, botRigthCorner.x - offsetX),
+                           Mathf.Clamp(pos.y, botLeftCorner.y + offsetBotY, topLeftCorner.y - offsetTopY),
+                           pos.z);
     }
 
     #region Set/Get

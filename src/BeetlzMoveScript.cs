@@ -97,7 +97,6 @@ public class BeetlzMoveScript : MonoBehaviour {
             RayLineDirection = 120;
             for (int i = 0; i < RaysCount; i++) {
                 RaycastHit2D raycastHit;
-                raycastHit = new RaycastHit2D();
                 UnityEngine.Debug.DrawRay(transform.position, Quaternion.AngleAxis(RayLineDirection, Vector3.forward) * transform.TransformDirection(Vector3.up) * RayLenght, Color.green, Time.deltaTime, false);
                 if (raycastHit = Physics2D.Raycast(transform.position, Quaternion.AngleAxis(RayLineDirection, Vector3.forward) * transform.TransformDirection(Vector3.up) * RayLenght, RayLenght, LayerMask.GetMask("Collision")))
                 {
@@ -119,7 +118,6 @@ public class BeetlzMoveScript : MonoBehaviour {
             RayLineDirection = -24;
             for (int i = 0; i < RaysCount; i++) {
                 RaycastHit2D raycastHit;
-                raycastHit = new RaycastHit2D();
                 UnityEngine.Debug.DrawRay(transform.position, Quaternion.AngleAxis(RayLineDirection, Vector3.forward) * transform.TransformDirection(Vector3.up) * RayLenght, Color.green, Time.deltaTime, false);
                 if (raycastHit = Physics2D.Raycast(transform.position, Quaternion.AngleAxis(RayLineDirection, Vector3.forward) * transform.TransformDirection(Vector3.up) * RayLenght, RayLenght, LayerMask.GetMask("Collision")))
                 {

@@ -166,9 +166,9 @@ public class BeetlzTerminator : Beetlz
 
     void SetColor()
     {
-        // The casts avoid integer division; with initialLifes 5 and Lifes 3, t is 0.6, so the
+        // The cast avoids integer division; with initialLifes 5 and Lifes 3, t is 0.6, so the
         // parts sit 60% of the way from red to white.
-        float t = (float)Lifes / (float)initialLifes;
+        float t = (float)Lifes / initialLifes;
         foreach(var p in coloredParts)
         {
             p.color = Color.Lerp(Color.red, Color.white, t);

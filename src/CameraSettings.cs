@@ -193,7 +193,7 @@ public class CameraSettings : MonoBehaviour
         if (!col.isTrigger)
         {
             var beetle = col.gameObject.GetComponentInParent<Beetlz>();
-            if ((bool)beetle)
+            if (beetle)
             {
                 beetle.Survive();
             }

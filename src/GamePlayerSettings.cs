@@ -80,14 +80,12 @@ public class GamePlayerSettings
 
     public Level GetLevelProgress(int _storyId, int _levelId)
     {
-        var _level = playerProgress.Find(f => f.storyId == _storyId && f.levelId == _levelId);
-        return _level;
+        return playerProgress.Find(f => f.storyId == _storyId && f.levelId == _levelId);
     }
 
     public List<Level> GetStoryProgress(int _storyId)
     {
-        var _storyProgress = playerProgress.FindAll(f => f.storyId == _storyId).OrderBy(f => f.levelId).ToList();
-        return _storyProgress;
+        return playerProgress.FindAll(f => f.storyId == _storyId).OrderBy(f => f.levelId).ToList();
     }
 
     public int GetIdOfLastOpenedLevelInStory(int _storyId)

@@ -715,6 +715,6 @@ public class LevelResult
         resultTime = playerTime;
         resultTimeString = resultTime.ToString("f2");
         resultTimeString = (gameMode == GameModeType.Spawner && resultIsGameOver )? "-" + resultTimeString + " sec" : resultTimeString + " sec";
-        resultAccuracy = Mathf.Clamp((int)(((float)playerHits / (float)(playerMissHits + playerHits)) * 100f), 0, 100);
+        resultAccuracy = Mathf.Clamp((int)(((float)playerHits / (playerMissHits + playerHits)) * 100f), 0, 100);
     }
 }

@@ -35,26 +35,22 @@ public class GameSceneObject
 
     public Vector3 Position()
     {
-        Vector3 outV = new Vector3(posX, posY, posZ);
-        return outV;
+        return new Vector3(posX, posY, posZ);
     }
 
     public Vector3 Scale()
     {
-        Vector3 outV = new Vector3(scX, scY, scZ);
-        return outV;
+        return new Vector3(scX, scY, scZ);
     }
 
     public Quaternion Rotation()
     {
-        Quaternion outV = new Quaternion(rotX, rotY, rotZ, rotW);
-        return outV;
+        return new Quaternion(rotX, rotY, rotZ, rotW);
     }
 
     public Color SpriteColor()
     {
-        Color _c = new Color(colorR, colorG, colorB, colorA);
-        return _c;
+        return new Color(colorR, colorG, colorB, colorA);
     }
 }
 

@@ -135,7 +135,7 @@ public class Smasher : MonoBehaviour {
 				break;
 		}
 		
-		return result == 1 ? true : false;
+		return result == 1;
 	}
 
 	[System.Serializable]

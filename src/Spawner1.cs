@@ -72,7 +72,7 @@ public class Spawner1 : MonoBehaviour
     }
 
     public void StartSpawnBugs() {
-            GameObject newBug = Instantiate(SpawnList[Random.Range(0, SpawnList.Count)], (Vector2)(new Vector2(transform.position.x, transform.position.y)), Quaternion.AngleAxis(Random.Range(0,360), Vector3.forward))as GameObject;
+            GameObject newBug = Instantiate(SpawnList[Random.Range(0, SpawnList.Count)], new Vector2(transform.position.x, transform.position.y), Quaternion.AngleAxis(Random.Range(0,360), Vector3.forward))as GameObject;
             newBug.transform.SetParent(GameSceneManager.instance.layerBugs);
             Beetlz newBeetlzScript = newBug.GetComponent<Beetlz>();
             if(!newBeetlzScript) {
