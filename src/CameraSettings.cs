@@ -25,7 +25,7 @@ public class CameraSettings : MonoBehaviour
     private Vector2 rightPoint;
     private Vector2 upPoint;
     private Vector3 position;
-    private Vector3 CubePosition;
+    private Vector3 CubeSize;
 
     private Transform moveTarget;
 
@@ -175,7 +175,7 @@ public class CameraSettings : MonoBehaviour
     private void CalculateSize()
     {
         position = transform.position;
-        CubePosition = new Vector3(rightPoint.x * 2, upPoint.y * 2, 0);
+        CubeSize = new Vector3(rightPoint.x * 2, upPoint.y * 2, 0);
     }
 
     private void SetSafeZone()
@@ -185,7 +185,7 @@ public class CameraSettings : MonoBehaviour
             return;
         }
         safeZone.offset = Vector2.zero;
-        safeZone.size = CubePosition;
+        safeZone.size = CubeSize;
     }
 
     void OnTriggerExit2D(Collider2D col)
@@ -218,6 +218,6 @@ public class CameraSettings : MonoBehaviour
             }
         }
         Gizmos.color = Color.blue;
-        Gizmos.DrawWireCube(position, CubePosition);
+        Gizmos.DrawWireCube(position, CubeSize);
     }
 }

@@ -29,8 +29,8 @@ public class GameSceneObject
 
         tf.gameObject.name = prefName;
         //sprite color
-        SpriteRenderer _l = tf.GetComponent<SpriteRenderer>();
-        if (_l) _l.color = SpriteColor();
+        SpriteRenderer spriteRenderer = tf.GetComponent<SpriteRenderer>();
+        if (spriteRenderer) spriteRenderer.color = SpriteColor();
     }
 
     public Vector3 Position()
@@ -78,11 +78,11 @@ public class GameSceneSettings
 
     public string[] GetHeaders(params GameSceneObject[] objects)
     {
-        List<string> _r = new List<string>();
+        List<string> headers = new List<string>();
         foreach (var obj in objects)
         {
-            _r.Add(obj.prefName);
+            headers.Add(obj.prefName);
         }
-        return _r.ToArray();
+        return headers.ToArray();
     }
 }

@@ -7,12 +7,12 @@ public class GoldShopItem : MonoBehaviour {
 	public Text txPrice;
 
 	public void Init () {
-		string price = IAPManager.products[Id].Code;
+		string productCode = IAPManager.products[Id].Code;
 		int reward = IAPManager.products[Id].reward;
 
 		txReward.text = reward.ToString();
 
-		var itemPrice = IAPManager.GetProductInfo(price);
+		var itemPrice = IAPManager.GetProductInfo(productCode);
 		
 		if (itemPrice != null) {
 			txPrice.text = string.Format("{0} {1}", itemPrice.localizedPrice, itemPrice.isoCurrencyCode.ToUpper());

@@ -44,7 +44,7 @@ public class HeartSignBehaviour : MonoBehaviour
         return new Color(color.r, color.g, color.b, alpha);
     }
 
-    Vector3 GetPosition(float scale)
+    Vector3 GetScale(float scale)
     {
         return Vector3.one * scale;
     }

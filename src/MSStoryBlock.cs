@@ -49,8 +49,8 @@ public class MSStoryBlock : MonoBehaviour {
         if (selectedLevel < 0) return;
 
         repeatTime       += Time.deltaTime;
-        float sin         = Mathf.Cos(repeatTime * selectedLevelTimer) * selectedLevelScaler;
-        Vector2 newScale  = Vector2.one + new Vector2(sin, sin);
+        float pulse       = Mathf.Cos(repeatTime * selectedLevelTimer) * selectedLevelScaler;
+        Vector2 newScale  = Vector2.one + new Vector2(pulse, pulse);
 
         if (!isBossStory) {
             levels[selectedLevel].txNumber.transform.localScale = newScale;

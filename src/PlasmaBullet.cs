@@ -11,7 +11,7 @@ public class PlasmaBullet : MonoBehaviour
     private bool isInit;
     private Vector3 startPosition;
     private float moveSpeed = 10f;
-    private float lifeTime = 50f;
+    private float maxDistance = 50f;
     private AudioManagerElement audioSource;
 
 
@@ -34,7 +34,7 @@ public class PlasmaBullet : MonoBehaviour
         // The direction is normalized, so moveSpeed alone sets the distance covered per second.
         transform.Translate(direction.normalized * Time.deltaTime * moveSpeed);
 
-        if ((transform.position - startPosition).magnitude > lifeTime)
+        if ((transform.position - startPosition).magnitude > maxDistance)
         {
             Destroy(gameObject);
         }

@@ -11,7 +11,7 @@ public class PlasmaShot : MonoBehaviour
     public Vector2 direction;
     private bool isInit;
     private Vector3 startPosition;
-    private float lifeTime = 50f;
+    private float maxDistance = 50f;
 
     public void Init(float speed, Vector2 dir)
     {
@@ -29,7 +29,7 @@ public class PlasmaShot : MonoBehaviour
         // direction is not normalized, so its length multiplies the speed.
         transform.Translate(direction * Time.deltaTime * moveSpeed);
 
-        if((transform.position - startPosition).magnitude > lifeTime)
+        if((transform.position - startPosition).magnitude > maxDistance)
         {
             Destroy(gameObject);
         }

@@ -69,7 +69,7 @@ public class Smasher : MonoBehaviour {
 				continue;
 			}
 
-			if (!CheckMiss())
+			if (!CheckHit())
             {
 				audioSource.Play(1);
 				GameSceneManager.AddPlayerMiss();
@@ -91,9 +91,9 @@ public class Smasher : MonoBehaviour {
 
 			AudioManagerElement sfx = colls[i].GetComponent<AudioManagerElement>();
 
-			DangerousObstacle dab = colls[i].GetComponent<DangerousObstacle>();
+			DangerousObstacle obstacle = colls[i].GetComponent<DangerousObstacle>();
 
-			if (dab && dab.enabled) {
+			if (obstacle && obstacle.enabled) {
 				if (smasherId != (int)SmasherType.Metallic) {
 					if (sfx) {
 						sfx.Play(0);
@@ -114,7 +114,7 @@ public class Smasher : MonoBehaviour {
 		}
 	}
 
-	bool CheckMiss () {
+	bool CheckHit () {
 		int result = 0;
 
 		switch (currentSmasherState) {

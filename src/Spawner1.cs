@@ -18,7 +18,7 @@ public class Spawner1 : MonoBehaviour
     public InfectedSmoke prefBurstSmoke;
     protected float delayBeforeDestroy = 0.15f;
     protected float spawnDeltaTimer = 0;
-    protected float spawnChance;
+    protected float spawnDelay;
     protected bool isInit;
     protected MeshRenderer text3D;
     protected TextMesh timerText;
@@ -113,10 +113,10 @@ public class Spawner1 : MonoBehaviour
     void Update()
     {
         if(!isPaused && isInit) { 
-            if (spawnDeltaTimer >= spawnChance) {
+            if (spawnDeltaTimer >= spawnDelay) {
                 StartSpawnBugs();
                 spawnDeltaTimer = 0;
-                spawnChance = Random.Range(minRespawnTime, maxRespawnTime);
+                spawnDelay = Random.Range(minRespawnTime, maxRespawnTime);
             }
             else {
                 spawnDeltaTimer += Time.deltaTime;
