@@ -268,10 +268,6 @@ public class GameSceneManager : MonoBehaviour
             Spawner1 spawner = unit.GetComponent<Spawner1>();
             if (spawner)
             {
-                if (gameMode == GameModeType.Boss)
-                {
-                    SpawnerCharged charged = unit.GetComponent<SpawnerCharged>();
-                }
                 spawners.Add(spawner);
             }
             else
