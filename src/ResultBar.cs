@@ -41,9 +41,9 @@ public class ResultBar : MonoBehaviour
         txTime.color = (result.resultIsGameOver && result.gameMode == GameModeType.Spawner) ? Color.red : Color.white;
 
         Level levelProgress = ApplicationManager.playerSettings.GetNextLevelProgress(result.currentStory, result.currentLevel);
-        GameSceneSettings nextGSSV = ApplicationManager.GetNextLevel(result.currentStory, result.currentLevel);
+        GameSceneSettings nextLevelSettings = ApplicationManager.GetNextLevel(result.currentStory, result.currentLevel);
         bool isAvailable = levelProgress != null && !levelProgress.isLock;
-        bool isFinish = (nextGSSV == null && !isAvailable);
+        bool isFinish = (nextLevelSettings == null && !isAvailable);
         btnNext.SetActive(isAvailable);
         if (btnReplay)
             btnReplay.SetActive(!isAvailable);
